@@ -1,0 +1,7 @@
+public enum SoccerPosition
+{
+    GoalKeeper,
+    Defender,
+    Midfielder,
+    Forward
+}
