@@ -37,6 +37,7 @@ public class MatchManager : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        PrepareTeams();
     }
 
     /// <summary>
