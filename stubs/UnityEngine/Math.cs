@@ -117,16 +117,8 @@ namespace UnityEngine
         public float b;
         public float a;
 
-        public Color(float r, float g, float b, float a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
-
-        public static Color red => new Color(1, 0, 0, 1);
-        public static Color yellow => new Color(1, 1, 0, 1);
+        public static Color red => new Color { r = 1, a = 1 };
+        public static Color yellow => new Color { r = 1, g = 1, a = 1 };
     }
 
     public static class Random

@@ -114,7 +114,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A child's position is its parent's plus its local one; rotation is kept but never applied.
+    /// A child's position is its parent's plus its local one; rotation is not applied.
     /// </summary>
     public class Transform : Component
     {

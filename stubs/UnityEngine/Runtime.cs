@@ -144,7 +144,7 @@ namespace UnityEngine
             public int resumeFrame;
         }
 
-        internal static readonly List<GameObject> scene = new List<GameObject>();
+        private static readonly List<GameObject> scene = new List<GameObject>();
         private static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> running = new List<MonoBehaviour>();
         private static readonly List<Routine> routines = new List<Routine>();
@@ -236,7 +236,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendAll(string message)
+        private static void SendAll(string message)
         {
             foreach (MonoBehaviour behaviour in running.ToArray())
             {
