@@ -23,13 +23,12 @@ public static class Program
                 continue;
             }
             string argument = words.Length > 1 ? words[1].Trim() : "";
-            SoccerPlayerChar card = scene.cards.FirstOrDefault(c => c.name == argument);
             int frames = 1;
             if (words[0] == "start")
             {
                 scene.match.StartMatch();
             }
-            else if (words[0] == "card" && card != null)
+            else if (words[0] == "card" && scene.cards.FirstOrDefault(c => c.name == argument) is SoccerPlayerChar card)
             {
                 scene.cardDisplay.MostrarCarta(card);
             }

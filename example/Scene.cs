@@ -143,13 +143,13 @@ public class Scene
 
     private static SoccerPlayerChar Card(PlayerData data)
     {
-        bool keeper = data.position == positionNames[0];
         SoccerPlayerChar card = ScriptableObject.CreateInstance<SoccerPlayerChar>();
+        card.position = (SoccerPosition)Array.IndexOf(positionNames, data.position);
+        bool keeper = card.position == SoccerPosition.GoalKeeper;
         card.name = data.name;
         card.species = data.species;
         card.rarity = CardRarity.Common;
         card.description = data.description;
-        card.position = (SoccerPosition)Array.IndexOf(positionNames, data.position);
         card.TIR = data.TIR;
         card.VEL = data.VEL;
         card.REG = data.REG;
