@@ -269,7 +269,6 @@ public class MatchManager : MonoBehaviour
                 if (playerDistance <= minDistance)
                 {
                     closestPlayers.Add(player);
-                    minDistance = playerDistance;
                 }
             }
         }

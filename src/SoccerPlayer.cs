@@ -373,6 +373,7 @@ public class SoccerPlayer : MonoBehaviour
                 StartShootBall(closestPlayer.transform.position);
                 return;
             }
+            moveVector = Vector3.zero;
         }
         else
         {
@@ -423,14 +424,14 @@ public class SoccerPlayer : MonoBehaviour
                 // dribbles toward the opposing side, along +x for team 1.
                 if (closestTeamDistance.magnitude <= 6)
                 {
-                    Vector3 position = (ball.transform.position - closestPlayer.transform.position).normalized;
+                    Vector3 position = (closestPlayer.transform.position - ball.transform.position).normalized;
                     position.y = 0;
                     moveVector = position;
 
                     RaycastHit hit;
 
-                    // The ray runs from the ball along the direction from the receiver to the
-                    // ball. An opponent hit on that ray cancels the pass.
+                    // The ray runs from the ball toward the receiver. An opponent hit on that ray
+                    // cancels the pass.
                     Physics.Raycast(ball.transform.position, moveVector, out hit, 6, LayerMask.GetMask("Players"));
 
                     if (hit.collider != null && hit.collider.TryGetComponent(out SoccerPlayer newPlayer))
@@ -723,7 +724,10 @@ public class SoccerPlayer : MonoBehaviour
     IEnumerator Shoot()
     {
         yield return new WaitForSeconds(1f);
-        playerState = (int)PlayerStates.Move;
+        if (playerState == (int)PlayerStates.Shoot)
+        {
+            playerState = (int)PlayerStates.Move;
+        }
     }
 
     private void StartTackle(Vector3 direction, float forceMult)

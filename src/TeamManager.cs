@@ -256,9 +256,7 @@ public class TeamManager : MonoBehaviour
 
     private void ActualizarSlot(Image slot, Text text, PlayerData jugador)
     {
-        // The check is on image but the small sprite is assigned, so a card with only imagesmall
-        // leaves the slot unchanged.
-        if (slot != null && jugador.image != null)
+        if (slot != null && jugador.imagesmall != null)
             slot.sprite = jugador.imagesmall; // miniatura
 
         if (text != null)

@@ -26,7 +26,7 @@ public class TestPlayerDisplay : MonoBehaviour
         Vector2 panelSize = new Vector2((panel.anchorMax.x - panel.anchorMin.x)*Screen.width, (panel.anchorMax.y - panel.anchorMin.y)*Screen.height);
         // Expects x and z normalized to about -1..1 so that half the panel size reaches the edge;
         // pitch depth z maps to screen y and the current z is kept.
-        transform.GetComponent<RectTransform>().SetLocalPositionAndRotation(new Vector3(0.5f * position.x * panelSize.x, 0.5f * position.z * panelSize.y, transform.GetComponent<RectTransform>().position.z), Quaternion.identity);
+        transform.GetComponent<RectTransform>().SetLocalPositionAndRotation(new Vector3(0.5f * position.x * panelSize.x, 0.5f * position.z * panelSize.y, transform.GetComponent<RectTransform>().localPosition.z), Quaternion.identity);
         Debug.Log(transform.GetComponent<RectTransform>().position);
     }
 

@@ -24,6 +24,22 @@ public class RoleAITests : SceneTest
     }
 
     [Fact]
+    public void AKeeperWithNoTeammateWithinTenHoldsTheBallAndStandsStill()
+    {
+        foreach (string name in new[] { "Coraza", "Raxo", "Rako", "Rayo" })
+        {
+            Place(Player(name), -10, 0);
+        }
+        PlaceBall(16.4f, 3);
+        PlayerLoop.Run(50);
+        Assert.Same(Player("Ulmo").transform, scene.ball.transform.parent);
+        Vector3 position = Player("Ulmo").transform.position;
+        PlayerLoop.Run(50);
+        Near(position.x, Player("Ulmo").transform.position.x);
+        Near(position.z, Player("Ulmo").transform.position.z);
+    }
+
+    [Fact]
     public void ADefenderDribblesTowardTheOtherGoalAndPassesWithinSix()
     {
         SoccerPlayer coraza = Player("Coraza");
@@ -37,6 +53,29 @@ public class RoleAITests : SceneTest
         PlayerLoop.Run(1);
         Assert.Null(scene.ball.transform.parent);
         Assert.Same(Player("Raxo"), scene.match.player2ShouldGetBall);
+    }
+
+    [Fact]
+    public void ADefenderKeepsTheBallWhenAnOpponentStandsInThePassingLane()
+    {
+        PlaceBall(11.4f, 0);
+        PlayerLoop.Run(10);
+        Place(Player("Raxo"), 7, 0);
+        Place(Player("Rudo"), 8.5f, 0);
+        PlayerLoop.Run(1);
+        Assert.Same(Player("Coraza").transform, scene.ball.transform.parent);
+        Assert.Null(scene.match.player2ShouldGetBall);
+    }
+
+    [Fact]
+    public void AForwardPassesWhenMoreThanTwoOpponentsAreWithinFifteen()
+    {
+        Place(Player("Rayo"), 2, 0);
+        Place(Player("Rudo"), 1.4f, 2.2f);
+        PlaceBall(1.4f, 0);
+        PlayerLoop.Run(1);
+        Assert.Null(scene.ball.transform.parent);
+        Assert.Same(Player("Coraza"), scene.match.player2ShouldGetBall);
     }
 
     [Fact]
