@@ -259,14 +259,12 @@ public class MatchManager : MonoBehaviour
 
         SoccerPlayer[] team = fromTeam1 ? Team1 : Team2;
 
-        float minDistance = range;
-
         foreach (var player in team)
         {
             if (!blackList.Contains(player))
             {
                 float playerDistance = Vector3.Distance(player.transform.position, position);
-                if (playerDistance <= minDistance)
+                if (playerDistance <= range)
                 {
                     closestPlayers.Add(player);
                 }
