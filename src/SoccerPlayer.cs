@@ -293,53 +293,53 @@ public class SoccerPlayer : MonoBehaviour
     /// </summary>
     private void RotateIfCollision()
     {
-        bool doneText = true;
+        bool allBlocked = true;
 
         Vector3 originalMoveVector = moveVector;
         for (int i = 0; i < 5; i++)
         {
-            RaycastHit handler;
-            // The raycast result is not checked, so a missed ray leaves the handler's collider
+            RaycastHit hit;
+            // The raycast result is not checked, so a missed ray leaves hit.collider
             // null, and that case is treated as a clear path.
-            Physics.Raycast(transform.position, moveVector.normalized, out handler, 6, LayerMask.GetMask("Players"));
-            if (handler.collider != null && handler.collider.TryGetComponent(out SoccerPlayer newPlayer))
+            Physics.Raycast(transform.position, moveVector.normalized, out hit, 6, LayerMask.GetMask("Players"));
+            if (hit.collider != null && hit.collider.TryGetComponent(out SoccerPlayer hitPlayer))
             {
-                if (newPlayer.isTeam1 != isTeam1)
+                if (hitPlayer.isTeam1 != isTeam1)
                 {
-                    Debug.Log("Blocked by :" + handler.collider.gameObject.name);
+                    Debug.Log("Blocked by :" + hit.collider.gameObject.name);
                     moveVector = Quaternion.Euler(0, 20, 0) * moveVector;
                     continue;
                 }
                 else
                 {
-                    doneText = false;
+                    allBlocked = false;
                     break;
                 }
             }
             else
             {
-                doneText = false;
+                allBlocked = false;
                 break;
             }
 
         }
 
-        if (doneText)
+        if (allBlocked)
         {
             moveVector = originalMoveVector;
             for (int i = 0; i < 9; i++)
             {
-                RaycastHit handler;
-                Physics.Raycast(transform.position, moveVector.normalized, out handler, 6, LayerMask.GetMask("Players"));
-                if (handler.collider != null && handler.collider.TryGetComponent(out SoccerPlayer newPlayer))
+                RaycastHit hit;
+                Physics.Raycast(transform.position, moveVector.normalized, out hit, 6, LayerMask.GetMask("Players"));
+                if (hit.collider != null && hit.collider.TryGetComponent(out SoccerPlayer hitPlayer))
                 {
-                    if (newPlayer.isTeam1 == isTeam1)
+                    if (hitPlayer.isTeam1 == isTeam1)
                     {
                         break;
                     }
                     else
                     {
-                        Debug.Log("Blocked by :" + handler.collider.gameObject.name);
+                        Debug.Log("Blocked by :" + hit.collider.gameObject.name);
                         moveVector = Quaternion.Euler(0, -10, 0) * moveVector;
                         continue;
                     }
@@ -434,9 +434,9 @@ public class SoccerPlayer : MonoBehaviour
                     // cancels the pass.
                     Physics.Raycast(ball.transform.position, moveVector, out hit, 6, LayerMask.GetMask("Players"));
 
-                    if (hit.collider != null && hit.collider.TryGetComponent(out SoccerPlayer newPlayer))
+                    if (hit.collider != null && hit.collider.TryGetComponent(out SoccerPlayer hitPlayer))
                     {
-                        if (newPlayer.isTeam1 == isTeam1)
+                        if (hitPlayer.isTeam1 == isTeam1)
                         {
                             Debug.Log($"{gameObject.name} passes the ball to {closestPlayer.gameObject.name}");
                             if (isTeam1)
