@@ -394,14 +394,14 @@ public class SoccerPlayer : MonoBehaviour
 
             position.z = System.Math.Clamp(position.z, myGoal.position.z - 0.5f * goalRangeMax.y, myGoal.position.z + 0.5f * goalRangeMax.y);
 
-            Vector3 diffHandler = position - transform.position;
-            diffHandler.y = 0;
+            Vector3 toTarget = position - transform.position;
+            toTarget.y = 0;
 
             // The keeper stops when the target is closer than one frame's step, so it does not
             // jitter around the point.
-            if (diffHandler.magnitude > Time.deltaTime * moveSpeed)
+            if (toTarget.magnitude > Time.deltaTime * moveSpeed)
             {
-                moveVector = diffHandler;
+                moveVector = toTarget;
             }
             else
             {
@@ -535,10 +535,10 @@ public class SoccerPlayer : MonoBehaviour
                         }
                     }
 
-                    Vector3 diffHandler = position - transform.position;
-                    diffHandler.y = 0;
+                    Vector3 toTarget = position - transform.position;
+                    toTarget.y = 0;
 
-                    moveVector = diffHandler;
+                    moveVector = toTarget;
                     return;
                 }
             }
@@ -641,10 +641,10 @@ public class SoccerPlayer : MonoBehaviour
                         }
                     }
 
-                    Vector3 diffHandler = position - transform.position;
-                    diffHandler.y = 0;
+                    Vector3 toTarget = position - transform.position;
+                    toTarget.y = 0;
 
-                    moveVector = diffHandler;
+                    moveVector = toTarget;
                     return;
                 }
             }
