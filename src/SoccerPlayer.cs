@@ -424,9 +424,8 @@ public class SoccerPlayer : MonoBehaviour
                 // dribbles toward the opposing side, along +x for team 1.
                 if (closestTeamDistance.magnitude <= 6)
                 {
-                    Vector3 position = (closestPlayer.transform.position - ball.transform.position).normalized;
-                    position.y = 0;
-                    moveVector = position;
+                    moveVector = (closestPlayer.transform.position - ball.transform.position).normalized;
+                    moveVector.y = 0;
 
                     RaycastHit hit;
 
@@ -535,10 +534,8 @@ public class SoccerPlayer : MonoBehaviour
                         }
                     }
 
-                    Vector3 toTarget = position - transform.position;
-                    toTarget.y = 0;
-
-                    moveVector = toTarget;
+                    moveVector = position - transform.position;
+                    moveVector.y = 0;
                     return;
                 }
             }
@@ -641,10 +638,8 @@ public class SoccerPlayer : MonoBehaviour
                         }
                     }
 
-                    Vector3 toTarget = position - transform.position;
-                    toTarget.y = 0;
-
-                    moveVector = toTarget;
+                    moveVector = position - transform.position;
+                    moveVector.y = 0;
                     return;
                 }
             }
