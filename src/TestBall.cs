@@ -33,16 +33,16 @@ public class TestBall : MonoBehaviour
     public void SetPlayerParent(Transform player)
     {
         // Clear the previous holder's reference so only the new holder points to this ball.
-        if (transform.parent != null && transform.parent.TryGetComponent<SoccerPlayer>(out SoccerPlayer p))
+        if (transform.parent != null && transform.parent.TryGetComponent<SoccerPlayer>(out SoccerPlayer previousHolder))
         {
-            p.ball = null;
+            previousHolder.ball = null;
         }
 
         transform.SetParent(player);
 
-        if (player.TryGetComponent<SoccerPlayer>(out SoccerPlayer x))
+        if (player.TryGetComponent<SoccerPlayer>(out SoccerPlayer newHolder))
         {
-            x.ball = this;
+            newHolder.ball = this;
         }
 
         rb.linearVelocity = Vector3.zero;
