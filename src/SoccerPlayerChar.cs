@@ -41,12 +41,12 @@ public class SoccerPlayerChar : ScriptableObject
         // For goalkeepers, DEF_REF and RES_ALC are shown under the REF and ALC labels; every other
         // position shows them as DEF and RES.
         return
-            $"TIR: {TIR}/{100}\n" +
-            $"VEL: {VEL}/{100}\n" +
-            $"REG: {REG}/{100}\n" +
-            $"PAS: {PAS}/{100}\n" +
-            $"{((position == SoccerPosition.GoalKeeper) ? "REF: " : "DEF: ")}{DEF_REF}/{100}\n" +
-            $"{((position == SoccerPosition.GoalKeeper) ? "ALC: " : "RES: ")}{RES_ALC}/{100}\n" +
-            $"Promedio: {Promedio:F1}/{100}";
+            $"TIR: {TIR}/100\n" +
+            $"VEL: {VEL}/100\n" +
+            $"REG: {REG}/100\n" +
+            $"PAS: {PAS}/100\n" +
+            $"{((position == SoccerPosition.GoalKeeper) ? "REF: " : "DEF: ")}{DEF_REF}/100\n" +
+            $"{((position == SoccerPosition.GoalKeeper) ? "ALC: " : "RES: ")}{RES_ALC}/100\n" +
+            $"Promedio: {Promedio:F1}/100";
     }
 }
