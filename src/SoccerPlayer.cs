@@ -418,11 +418,11 @@ public class SoccerPlayer : MonoBehaviour
                         isTeam1, new List<SoccerPlayer> { this, MatchManager.Instance.GetTeamGoalKeeper(isTeam1) }, float.MaxValue);
             if (closestPlayer != null)
             {
-                Vector3 closestTeamDistance = closestPlayer.transform.position - transform.position;
-                closestTeamDistance.y = 0;
+                Vector3 toClosestTeammate = closestPlayer.transform.position - transform.position;
+                toClosestTeammate.y = 0;
                 // A pass is only made to a teammate within 6 units. Otherwise the defender
                 // dribbles toward the opposing side, along +x for team 1.
-                if (closestTeamDistance.magnitude <= 6)
+                if (toClosestTeammate.magnitude <= 6)
                 {
                     moveVector = (closestPlayer.transform.position - ball.transform.position).normalized;
                     moveVector.y = 0;
