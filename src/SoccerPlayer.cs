@@ -558,17 +558,17 @@ public class SoccerPlayer : MonoBehaviour
     {
         if (ball != null)
         {
-            Vector3 ballDistanceToGoal = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position;
-            ballDistanceToGoal.y = 0;
+            Vector3 toGoal = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position;
+            toGoal.y = 0;
             // A forward shoots from under 8 units. Otherwise it dribbles toward goal and passes
             // once more than 2 opponents are within 15 units of the ball.
-            if (ballDistanceToGoal.magnitude < 8)
+            if (toGoal.magnitude < 8)
             {
-                StartShootBall(ballDistanceToGoal.normalized, shotForce);
+                StartShootBall(toGoal.normalized, shotForce);
             }
             else
             {
-                moveVector = ballDistanceToGoal;
+                moveVector = toGoal;
 
                 bool enemiesCloseToBall = false;
 
@@ -654,11 +654,11 @@ public class SoccerPlayer : MonoBehaviour
 
     private void ShootToGoal()
     {
-        Vector3 ballDistanceToGoal = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position;
-        ballDistanceToGoal.y = 0;
-        if (ballDistanceToGoal.magnitude < 8)
+        Vector3 toGoal = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position;
+        toGoal.y = 0;
+        if (toGoal.magnitude < 8)
         {
-            StartShootBall(ballDistanceToGoal.normalized, shotForce);
+            StartShootBall(toGoal.normalized, shotForce);
         }
     }
 
